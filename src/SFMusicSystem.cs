@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SFMusicSystem : MonoBehaviour {
+    public AudioSource Aud;
+    public AudioClip LevelMusic;
+
+    public void Level() {
+        Aud.clip = LevelMusic;
+        Aud.Play();
+    }
+}
