@@ -44,7 +44,13 @@ string Run(string[] words) {
         } else if (words.Length == 4) {
             value = Level.Clips[words[3]];
         }
-        events.Add(() => target.SendMessage(words[2], value));
+        events.Add(() => {
+            try {
+                target.SendMessage(words[2], value);
+            } catch (Exception e) {
+                Console.WriteLine("  wrong send: " + e.Message);
+            }
+        });
         return null;
     }
     if (!int.TryParse(words[0], out int frames) || frames < 0) {
@@ -81,7 +87,8 @@ string Status() {
     SFPlayer player = Object.FindObjectOfType<SFPlayer>();
     SFRobbieRagdoll ragdoll = Object.FindObjectOfType<SFRobbieRagdoll>();
     if (player) {
-        status += $" player {player.transform.position} v={player.Rig.velocity} [{string.Join(" ", player.Anim.bools.Where(b => b.Value).Select(b => b.Key))}]";
+        status += $" player {player.transform.position} v={player.Rig.velocity} [{string.Join(" ", player.Anim.bools.Where(b => b.Value).Select(b => b.Key))}]"
+            + $" tired={player.Anim.GetFloat("Tired"):0.00} scared={Mathf.Max(player.Anim.GetFloat("Scared"), 0):0.00}";
     } else if (ragdoll) {
         status += $" ragdoll {ragdoll.TorsoRig.transform.position}";
     }
