@@ -19,7 +19,7 @@ namespace UnityEngine {
         /// <summary>Keys held and axis values for the next frames.</summary>
         public static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
         public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
-        /// <summary>Every log line, sound and animator trigger, in the order they happened.</summary>
+        /// <summary>Every line printed (logs, sounds, triggers, returned values), in order.</summary>
         public static readonly List<string> Printed = new List<string>();
         public static IReadOnlyList<GameObject> Objects => objects;
 
