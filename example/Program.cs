@@ -37,12 +37,14 @@ string Run(string[] words) {
             return "no object " + words[1];
         }
         object value = null;
-        if (words.Length == 4 && float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float number)) {
-            value = number;
-        } else if (words.Length == 4 && !Level.Clips.TryGetValue(words[3], out AudioClip clip)) {
-            return "no clip " + words[3];
-        } else if (words.Length == 4) {
-            value = Level.Clips[words[3]];
+        if (words.Length == 4) {
+            if (float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float number)) {
+                value = number;
+            } else if (Level.Clips.TryGetValue(words[3], out AudioClip clip)) {
+                value = clip;
+            } else {
+                return "no clip " + words[3];
+            }
         }
         events.Add(() => {
             try {

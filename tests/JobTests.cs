@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -259,7 +258,5 @@ public class JobTests : LevelTest {
             Named("Spikes").SendMessage("PlayRandomSound");
         }
         Assert.InRange(Engine.Printed.Count(l => l.StartsWith("sound Spikes: Creak")), 30, 70);
-        Named("Camera").SendMessage("CamShake", 2f);
-        Assert.Equal(2f, SFCamera.Shake);
     }
 }

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>Each test starts from a fresh engine with the start's level loaded and started.</summary>
 public abstract class LevelTest {
-    protected static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "platformer-tests-prefs.txt");
+    static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "platformer-tests-prefs.txt");
     protected SFPlayer Player;
 
     protected LevelTest() {
