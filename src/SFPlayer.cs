@@ -12,7 +12,7 @@ public class SFPlayer : MonoBehaviour {
 	public float PlayerJump = 15;
 	public float PlayerThrow = 15;
 
-	private bool _faceLeft = true;
+	private bool _faceRight = true;
 	private bool _running;
 	private bool _grounded;
 	private bool _edgeStanding;
@@ -207,7 +207,7 @@ public class SFPlayer : MonoBehaviour {
 		// EDGE DETECTION
 		if(!rayL && rayR && !rayM)
 		{
-			if (_faceLeft)
+			if (_faceRight)
 			{
 				Anim.SetFloat("EdgeDirection", 1f);
 			}
@@ -226,7 +226,7 @@ public class SFPlayer : MonoBehaviour {
 
 		if (!rayL && !rayR && rayM)
 		{
-			if (_faceLeft)
+			if (_faceRight)
 			{
 				Anim.SetFloat("EdgeDirection", 0f);
 			}
@@ -306,14 +306,13 @@ public class SFPlayer : MonoBehaviour {
 			}
 
 
-			// Note that _faceLeft is set by positive (rightward) input.
-			if (_localXAxis > 0 && !_faceLeft && !_hanged) {
+			if (_localXAxis > 0 && !_faceRight && !_hanged) {
 				GFX.localScale = new Vector3(_scale, _scale, _scale);
-				_faceLeft = true;
+				_faceRight = true;
 			}
-			if (_localXAxis < 0 && _faceLeft&& !_hanged) {
+			if (_localXAxis < 0 && _faceRight&& !_hanged) {
 				GFX.localScale = new Vector3(-_scale, _scale, _scale);
-				_faceLeft = false;
+				_faceRight = false;
 			}
 
 			if (_running && _localXAxis == 0) {
@@ -322,7 +321,7 @@ public class SFPlayer : MonoBehaviour {
 			}
 
 			if (!_running && _localXAxis != 0) {
-				if (_faceLeft) {
+				if (_faceRight) {
 					EyesRandomDir(new Vector3(10, 0), 0.5f);
 				} else {
 					EyesRandomDir(new Vector3(-10, 0), 0.5f);
@@ -466,7 +465,7 @@ public class SFPlayer : MonoBehaviour {
 						// Throw power grows with hold time, capped at one second: holding 0.5 s
 						// with PlayerThrow 15 gives 7.5 horizontally and 2.5 upward.
 						float funny = Mathf.Clamp01(Time.time - _throwTime) * PlayerThrow;
-						if (!_faceLeft) {
+						if (!_faceRight) {
 							funny = -funny;
 						}
 						orb.Throw(new Vector2(funny + Rig.velocity.x, Mathf.Abs(funny / 3)));
@@ -574,16 +573,15 @@ public class SFPlayer : MonoBehaviour {
 
 		if (!_edgeStanding)
 		{
-			// Eye offset is 1/40 of the distance to the target, mirrored in x when facing left
-			// because the graphics are flipped.
+			// Eye offset is 1/40 of the distance to the target, mirrored in x when facing right.
 			Vector3 eye1Delta = ((EyeTarget.position - Eye1Center.position)) / 40;
-			if (_faceLeft)
+			if (_faceRight)
 			{
 				eye1Delta = new Vector3(-eye1Delta.x, eye1Delta.y);
 			}
 			Eye1.localPosition = Eye1BasePos + eye1Delta;
 			Vector3 eye2Delta = ((EyeTarget.position - Eye2Center.position)) / 40;
-			if (_faceLeft)
+			if (_faceRight)
 			{
 				eye2Delta = new Vector3(-eye2Delta.x, eye2Delta.y);
 			}
@@ -598,7 +596,7 @@ public class SFPlayer : MonoBehaviour {
 					EyesRandomDir(Vector3.zero,1);
 					RandomLookTime = Time.time + Random.Range(1, 4);
 				} else {
-					if (_faceLeft) {
+					if (_faceRight) {
 						EyesRandomDir(new Vector3(10, 0), 0.5f);
 					} else {
 						EyesRandomDir(new Vector3(-10, 0), 0.5f);
@@ -661,7 +659,7 @@ public class SFPlayer : MonoBehaviour {
 							return;
 						}
 
-					if (_faceLeft) {
+					if (_faceRight) {
 
 						// ray2 looks down for a ledge top ahead at hand height; ray3 measures the
 						// horizontal gap to the wall to snap against it.
@@ -724,7 +722,7 @@ public class SFPlayer : MonoBehaviour {
 		}
 		ragScript.TorsoRig.velocity = Rig.velocity * 2;
 
-		if (!_faceLeft) {
+		if (!_faceRight) {
 			ragdoll.localScale = new Vector3(-1, 1, 1);
 		}
 
