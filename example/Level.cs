@@ -102,7 +102,7 @@ public static class Level {
 
         GameObject hazard = Make("Hazard", 26, 0.5f);
         Box(hazard, 1, 1).isTrigger = true;
-        hazard.AddComponent<SFHazard>().RTorque = true;
+        hazard.AddComponent<SFHazard>().RandomTorque = true;
 
         GameObject camera = Make("Camera", 0, 1.5f);
         camera.transform.localPosition.z = -10;

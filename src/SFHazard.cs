@@ -4,13 +4,13 @@ using UnityEngine;
 /// Kills the player on contact. The torque flags are handed on to SFPlayer.Die for the ragdoll.
 /// </summary>
 public class SFHazard : MonoBehaviour {
-    public bool RTorque;
-    public bool STorque;
+    public bool RandomTorque;
+    public bool SpeedTorque;
 
     void OnTriggerEnter2D(Collider2D collision) {
         SFPlayer player = collision.GetComponent<SFPlayer>();
         if (player) {
-            player.Die(RTorque, STorque);
+            player.Die(RandomTorque, SpeedTorque);
         }
     }
 }

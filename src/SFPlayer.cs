@@ -18,7 +18,7 @@ public class SFPlayer : MonoBehaviour {
 	private bool _edgeStanding;
 	private float _jumpTime;
 	private bool _jumping;
-	private float _off;
+	private float _midAirOffset;
 	private float _throwTime;
 	private float _throwWeight;
 	private float _accel;
@@ -148,18 +148,18 @@ public class SFPlayer : MonoBehaviour {
 
 		RaycastHit2D ray = Physics2D.Raycast(transform.position + new Vector3(0,.1f), -Vector2.up, 1,RayMask);
 
-		// rayL is the centre ray kept before ray is reused as a fallback to the side rays.
-		RaycastHit2D rayL = ray;
-		RaycastHit2D rayR = Physics2D.Raycast(transform.position + new Vector3(0.449f, 0.1f, 0), -Vector2.up, 1, RayMask);
-		RaycastHit2D rayM = Physics2D.Raycast(transform.position + new Vector3(-0.449f, .1f, 0), -Vector2.up, 1, RayMask);
+		// rayCenter is kept before ray is reused as a fallback to the side rays.
+		RaycastHit2D rayCenter = ray;
+		RaycastHit2D rayRight = Physics2D.Raycast(transform.position + new Vector3(0.449f, 0.1f, 0), -Vector2.up, 1, RayMask);
+		RaycastHit2D rayLeft = Physics2D.Raycast(transform.position + new Vector3(-0.449f, .1f, 0), -Vector2.up, 1, RayMask);
 
 		if (!ray) {
-			ray = rayR;
+			ray = rayRight;
 		}
 
 		if (!ray)
 		{
-			ray = rayM;
+			ray = rayLeft;
 		}
 
 
@@ -199,13 +199,13 @@ public class SFPlayer : MonoBehaviour {
 				{
 					_grounded = false;
 					Anim.SetBool("MidAir", true);
-					_off = 0;
+					_midAirOffset = 0;
 				}
 			}
 
 
 		// EDGE DETECTION
-		if(!rayL && rayR && !rayM)
+		if(!rayCenter && rayRight && !rayLeft)
 		{
 			if (_faceRight)
 			{
@@ -224,7 +224,7 @@ public class SFPlayer : MonoBehaviour {
 			}
 		}
 
-		if (!rayL && !rayR && rayM)
+		if (!rayCenter && !rayRight && rayLeft)
 		{
 			if (_faceRight)
 			{
@@ -244,7 +244,7 @@ public class SFPlayer : MonoBehaviour {
 		}
 
 		// Edge pose ends as soon as the centre ray finds ground again.
-		if (rayL && _edgeStanding)
+		if (rayCenter && _edgeStanding)
 		{
 			Anim.SetBool("Edge", false);
 			Anim.SetBool("OverrideExpression", false);
@@ -253,14 +253,14 @@ public class SFPlayer : MonoBehaviour {
 
 		if (!_grounded)
 		{
-			float off = _off;
+			float lastOffset = _midAirOffset;
 			// Maps vertical velocity into 0.01..0.99 (rising 11 gives 0, falling 11 gives 1); the
 			// value never decreases during one airborne spell.
-			_off = Mathf.Clamp(-Rig.velocity.y * 1/22 + 0.5f, 0.01f, 0.99f);
-			if (_off < off) {
-				_off = off;
+			_midAirOffset = Mathf.Clamp(-Rig.velocity.y * 1/22 + 0.5f, 0.01f, 0.99f);
+			if (_midAirOffset < lastOffset) {
+				_midAirOffset = lastOffset;
 			}
-			Anim.SetFloat("MidAirOffset", _off);
+			Anim.SetFloat("MidAirOffset", _midAirOffset);
 		}
 
 		_localXAxis = 0f;
@@ -381,7 +381,7 @@ public class SFPlayer : MonoBehaviour {
 					prevCrouchJumpSound = jumpsound;
 				}
 				BreathAud.Stop();
-				_off = 0;
+				_midAirOffset = 0;
 		    	_tired += 0.5f;
 			}
 
@@ -464,11 +464,11 @@ public class SFPlayer : MonoBehaviour {
 						Anim.SetBool("Throwing", false);
 						// Throw power grows with hold time, capped at one second: holding 0.5 s
 						// with PlayerThrow 15 gives 7.5 horizontally and 2.5 upward.
-						float funny = Mathf.Clamp01(Time.time - _throwTime) * PlayerThrow;
+						float throwPower = Mathf.Clamp01(Time.time - _throwTime) * PlayerThrow;
 						if (!_faceRight) {
-							funny = -funny;
+							throwPower = -throwPower;
 						}
-						orb.Throw(new Vector2(funny + Rig.velocity.x, Mathf.Abs(funny / 3)));
+						orb.Throw(new Vector2(throwPower + Rig.velocity.x, Mathf.Abs(throwPower / 3)));
 						orb = null;
 						_tired += 0.5f;
 					}
@@ -503,7 +503,7 @@ public class SFPlayer : MonoBehaviour {
 					Rig.bodyType = RigidbodyType2D.Dynamic;
 					Anim.SetBool("Hang", false);
 					Rig.velocity = new Vector2(0, 16f);
-					_off = 0;
+					_midAirOffset = 0;
 					_tired += 0.5f;
 				}
 			}
@@ -706,7 +706,7 @@ public class SFPlayer : MonoBehaviour {
 	/// Replaces the player with a ragdoll that inherits doubled velocity and facing, then moves the
 	/// camera to it.
 	/// </summary>
-	public void Die(bool RTorque, bool STorque) {
+	public void Die(bool randomTorque, bool speedTorque) {
 		Transform ragdoll = Instantiate(RobbieRagdoll, transform.position, Quaternion.identity);
 		SFRobbieRagdoll ragScript = ragdoll.GetComponent<SFRobbieRagdoll>();
 
@@ -714,10 +714,10 @@ public class SFPlayer : MonoBehaviour {
 			ragScript.ActivateOrb();
 		}
 
-		if (RTorque) {
+		if (randomTorque) {
 			ragScript.TorsoRig.AddTorque(Random.Range(-200, 200));
 		}
-		if (STorque) {
+		if (speedTorque) {
 			ragScript.TorsoRig.AddTorque(-Rig.velocity.x * 50);
 		}
 		ragScript.TorsoRig.velocity = Rig.velocity * 2;
@@ -744,11 +744,11 @@ public class SFPlayer : MonoBehaviour {
 		float closeDist = 1000;
 		float newDist = 0;
 		Transform newTransform = null;
-		foreach (SFHazard go in _hazards) {
-			if (go) {
-					newDist = Vector3.SqrMagnitude(go.transform.position - (transform.position + new Vector3(0, 1)));
-					if (newDist < closeDist && go.gameObject.activeSelf) {
-						newTransform = go.transform;
+		foreach (SFHazard hazard in _hazards) {
+			if (hazard) {
+					newDist = Vector3.SqrMagnitude(hazard.transform.position - (transform.position + new Vector3(0, 1)));
+					if (newDist < closeDist && hazard.gameObject.activeSelf) {
+						newTransform = hazard.transform;
 						closeDist = newDist;
 					}
 			}
