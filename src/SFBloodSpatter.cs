@@ -5,10 +5,9 @@ public class SFBloodSpatter : MonoBehaviour {
 
     void Start() {
         // Spawns one decal offset by up to two units on each axis from this object.
-        Transform blood = (Transform)Instantiate(BloodProj, transform.position + new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), Random.Range(-2f, 2f)), BloodProj.rotation);
+        Transform blood = Instantiate(BloodProj, transform.position + new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), Random.Range(-2f, 2f)), BloodProj.rotation);
         blood.eulerAngles += new Vector3(0, 0, Random.Range(360, 0));
-        var projector = blood.GetComponent<Projector>();
         // A random size between 0.5 and 1 gives splats of different sizes.
-        projector.orthographicSize = Random.Range(0.5f, 1f);
+        blood.GetComponent<Projector>().orthographicSize = Random.Range(0.5f, 1f);
     }
 }

@@ -346,18 +346,18 @@ public class SFControls : MonoBehaviour {
         if (PlayerPrefs.HasKey("GBControls10")) { GBControls[10] = (KeyCode)PlayerPrefs.GetInt("GBControls10"); }
         if (PlayerPrefs.HasKey("GBControls11")) { GBControls[11] = (KeyCode)PlayerPrefs.GetInt("GBControls11"); }
 
-        if (PlayerPrefs.HasKey("GAControls0")) { GAControls[0] = PlayerPrefs.GetString("GAControls0").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls1")) { GAControls[1] = PlayerPrefs.GetString("GAControls1").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls2")) { GAControls[2] = PlayerPrefs.GetString("GAControls2").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls3")) { GAControls[3] = PlayerPrefs.GetString("GAControls3").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls4")) { GAControls[4] = PlayerPrefs.GetString("GAControls4").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls5")) { GAControls[5] = PlayerPrefs.GetString("GAControls5").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls6")) { GAControls[6] = PlayerPrefs.GetString("GAControls6").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls7")) { GAControls[7] = PlayerPrefs.GetString("GAControls7").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls8")) { GAControls[8] = PlayerPrefs.GetString("GAControls8").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls9")) { GAControls[9] = PlayerPrefs.GetString("GAControls9").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls10")) { GAControls[10] = PlayerPrefs.GetString("GAControls10").ToString(); }
-        if (PlayerPrefs.HasKey("GAControls11")) { GAControls[11] = PlayerPrefs.GetString("GAControls11").ToString(); }
+        if (PlayerPrefs.HasKey("GAControls0")) { GAControls[0] = PlayerPrefs.GetString("GAControls0"); }
+        if (PlayerPrefs.HasKey("GAControls1")) { GAControls[1] = PlayerPrefs.GetString("GAControls1"); }
+        if (PlayerPrefs.HasKey("GAControls2")) { GAControls[2] = PlayerPrefs.GetString("GAControls2"); }
+        if (PlayerPrefs.HasKey("GAControls3")) { GAControls[3] = PlayerPrefs.GetString("GAControls3"); }
+        if (PlayerPrefs.HasKey("GAControls4")) { GAControls[4] = PlayerPrefs.GetString("GAControls4"); }
+        if (PlayerPrefs.HasKey("GAControls5")) { GAControls[5] = PlayerPrefs.GetString("GAControls5"); }
+        if (PlayerPrefs.HasKey("GAControls6")) { GAControls[6] = PlayerPrefs.GetString("GAControls6"); }
+        if (PlayerPrefs.HasKey("GAControls7")) { GAControls[7] = PlayerPrefs.GetString("GAControls7"); }
+        if (PlayerPrefs.HasKey("GAControls8")) { GAControls[8] = PlayerPrefs.GetString("GAControls8"); }
+        if (PlayerPrefs.HasKey("GAControls9")) { GAControls[9] = PlayerPrefs.GetString("GAControls9"); }
+        if (PlayerPrefs.HasKey("GAControls10")) { GAControls[10] = PlayerPrefs.GetString("GAControls10"); }
+        if (PlayerPrefs.HasKey("GAControls11")) { GAControls[11] = PlayerPrefs.GetString("GAControls11"); }
 
         if (PlayerPrefs.HasKey("GControlType0")) { GControlType[0] = PlayerPrefs.GetInt("GControlType0"); }
         if (PlayerPrefs.HasKey("GControlType1")) { GControlType[1] = PlayerPrefs.GetInt("GControlType1"); }

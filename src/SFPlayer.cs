@@ -132,8 +132,7 @@ public class SFPlayer : MonoBehaviour {
 		_grounded = true;
 		Anim.SetBool("MidAir", false);
 
-		SFMusicSystem music = FindObjectOfType<SFMusicSystem>();
-		music.Level();
+		FindObjectOfType<SFMusicSystem>().Level();
 	}
 
 	private float _localXAxis;
@@ -142,8 +141,7 @@ public class SFPlayer : MonoBehaviour {
 
 		if (Controls.CheckButtonDown(10))
 		{
-			SFEndLevel end = FindObjectOfType<SFEndLevel>();
-			end.EndLevel();
+			FindObjectOfType<SFEndLevel>().EndLevel();
 		}
 
 		RaycastHit2D ray = Physics2D.Raycast(transform.position + new Vector3(0,.1f), -Vector2.up, 1,RayMask);
@@ -574,13 +572,13 @@ public class SFPlayer : MonoBehaviour {
 		if (!_edgeStanding)
 		{
 			// Eye offset is 1/40 of the distance to the target, mirrored in x when facing right.
-			Vector3 eye1Delta = ((EyeTarget.position - Eye1Center.position)) / 40;
+			Vector3 eye1Delta = (EyeTarget.position - Eye1Center.position) / 40;
 			if (_faceRight)
 			{
 				eye1Delta = new Vector3(-eye1Delta.x, eye1Delta.y);
 			}
 			Eye1.localPosition = Eye1BasePos + eye1Delta;
-			Vector3 eye2Delta = ((EyeTarget.position - Eye2Center.position)) / 40;
+			Vector3 eye2Delta = (EyeTarget.position - Eye2Center.position) / 40;
 			if (_faceRight)
 			{
 				eye2Delta = new Vector3(-eye2Delta.x, eye2Delta.y);
