@@ -6,7 +6,7 @@ using Object = UnityEngine.Object;
 /// <summary>One test a job of ../shared/JOBS.md, through the level of the start.</summary>
 public class JobTests : LevelTest {
     [Fact]
-    public void J01_EachSlotReadsItsKeyGamepadButtonAndAxis() {
+    public void EachSlotReadsItsKeyGamepadButtonAndAxis() {
         Player.enabled = false;
         SFControls c = Player.Controls;
         KeyCode[] keys = { KeyCode.A, KeyCode.D, KeyCode.Space, KeyCode.S, KeyCode.RightControl, KeyCode.UpArrow,
@@ -28,7 +28,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J02_ListensForTheKeyOrAxisThatWentDown() {
+    public void ListensForTheKeyOrAxisThatWentDown() {
         SFControls c = Player.Controls;
         Assert.Equal(KeyCode.None, During(c.CheckAnyButtonDown));
         Assert.Equal("", During(c.CheckAnyAxisDown));
@@ -43,7 +43,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J03_SavedBindingsComeBackAfterARestart() {
+    public void SavedBindingsComeBackAfterARestart() {
         Player.Controls.KControls[2] = KeyCode.J;
         Player.Controls.GAControls[3] = "Axis3";
         Player.Controls.SaveControls();
@@ -53,7 +53,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J04_RunsToPlayerSpeedFacingTheWayAndSlowerCrouched() {
+    public void RunsToPlayerSpeedFacingTheWayAndSlowerCrouched() {
         Run(6, KeyCode.D);
         Assert.Equal(5f, Player.Rig.velocity.x, 3);
         Assert.True(Player.Anim.GetBool("Running"));
@@ -64,7 +64,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J05_JumpsWithAVoiceAndLands() {
+    public void JumpsWithAVoiceAndLands() {
         Run(10, KeyCode.Space);
         Assert.True(Player.Anim.GetBool("MidAir"));
         Assert.True(Printed("sound VoiceAud: Jump"));
@@ -77,7 +77,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J06_CrouchesAndStaysCrouchedUnderALowCeiling() {
+    public void CrouchesAndStaysCrouchedUnderALowCeiling() {
         Run(1, KeyCode.S);
         Assert.True(Player.Anim.GetBool("Crouch"));
         Assert.True(Player.CrouchCollider.enabled && !Player.StandCollider.enabled);
@@ -93,7 +93,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J07_StandsOnAnEdgeUntilTheCentreIsOnGround() {
+    public void StandsOnAnEdgeUntilTheCentreIsOnGround() {
         Teleport(9.2f, 4.5f);
         Run(2);
         Assert.True(Player.Anim.GetBool("Edge") && Player.Anim.GetBool("OverrideExpression"));
@@ -104,7 +104,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J08_HangsOnALedgeThenDropsOrJumpsUp() {
+    public void HangsOnALedgeThenDropsOrJumpsUp() {
         GrabLedge();
         Assert.Equal(RigidbodyType2D.Kinematic, Player.Rig.bodyType);
         Assert.True(Printed("sound Aud: Grab"));
@@ -120,7 +120,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J09_PicksUpTheOrbAndThrowsIt() {
+    public void PicksUpTheOrbAndThrowsIt() {
         SFOrb orb = Object.FindObjectOfType<SFOrb>();
         Run(40, KeyCode.D);
         Assert.Same(Player.OrbDummy, orb.transform.parent);
@@ -136,7 +136,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J10_LooksAndTheCameraLeads() {
+    public void LooksAndTheCameraLeads() {
         Transform camera = Named("Camera").transform;
         Run(30, KeyCode.UpArrow, KeyCode.LeftArrow);
         Assert.True(SFCamera.LookVector.y > 0.9f && SFCamera.LookVector.x < -0.9f);
@@ -144,7 +144,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J11_GetsTiredRestsAndIsScaredNearAHazard() {
+    public void GetsTiredRestsAndIsScaredNearAHazard() {
         Run(100, KeyCode.D);
         float tired = Player.Anim.GetFloat("Tired");
         Assert.True(tired > 0.4f);
@@ -160,7 +160,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J12_DiesIntoARagdollWithTheOrbAndBlood() {
+    public void DiesIntoARagdollWithTheOrbAndBlood() {
         Run(40, KeyCode.D);
         Run(15, KeyCode.A);
         Teleport(27);
@@ -176,7 +176,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J13_PauseFadesOutAndLoadsTheLevelAgainKeepingBlood() {
+    public void PauseFadesOutAndLoadsTheLevelAgainKeepingBlood() {
         Object.Instantiate(Player.RobbieRagdoll, new Vector3(2, 0), Quaternion.identity);
         Run(1, KeyCode.Escape);
         Assert.True(Printed("trigger Camera: FadeOut"));
@@ -189,14 +189,14 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J14_TheLevelMusicPlays() {
+    public void TheLevelMusicPlays() {
         AudioSource music = Object.FindObjectOfType<SFMusicSystem>().Aud;
         Assert.True(music.isPlaying);
         Assert.Equal("LevelMusic", music.clip.name);
     }
 
     [Fact]
-    public void J15_CameraFadesInFollowsAndShakes() {
+    public void CameraFadesInFollowsAndShakes() {
         Transform camera = Named("Camera").transform;
         Assert.True(Printed("trigger Camera: FadeIn"));
         Run(30);
@@ -213,7 +213,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J16_SpikesFireRetractAndWaitFourSeconds() {
+    public void SpikesFireRetractAndWaitFourSeconds() {
         Animator spikes = Named("Spikes").GetComponent<Animator>();
         Teleport(20);
         Run(1);
@@ -228,7 +228,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J17_BloodSpatterSpawnsOneDecalNearby() {
+    public void BloodSpatterSpawnsOneDecalNearby() {
         Object.Instantiate(Player.RobbieRagdoll, new Vector3(2, 0), Quaternion.identity);
         Run(2);
         SFBloodProjector decal = Object.FindObjectsOfType<SFBloodProjector>().Single();
@@ -240,7 +240,7 @@ public class JobTests : LevelTest {
     }
 
     [Fact]
-    public void J18_AnimationEventsPuffDustAndPlaySounds() {
+    public void AnimationEventsPuffDustAndPlaySounds() {
         GameObject gfx = Named("GFX");
         SFPlayerGfx g = gfx.GetComponent<SFPlayerGfx>();
         gfx.SendMessage("Step1");
